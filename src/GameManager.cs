@@ -115,7 +115,7 @@ public class GameManager : Singleton<GameManager>
         LogEvent(eventCategroy, "None", "None", 0);
     }
     
-    public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value)
+    public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value = 0)
     {
         // Custom dimension 2 carries the device identifier on every hit, so all events can be
         // grouped per device.

@@ -1,0 +1,5 @@
+public enum DestinationType
+{
+    Position,
+    Scale
+}

@@ -1,0 +1,5 @@
+public enum eSide
+{
+    Left,
+    Right
+}
