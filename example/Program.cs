@@ -51,6 +51,12 @@ public static class Program
                 if (!EngineHost.Click(words[1])) Console.WriteLine($"click {words[1]}: no active button or toggle");
                 EngineHost.RunFrame();
                 break;
+            case "type":
+                GameObject field = EngineHost.Find(words[1]);
+                if (field != null && field.GetComponent<InputField>() != null) field.GetComponent<InputField>().text = string.Join(" ", words.Skip(2));
+                else Console.WriteLine($"type {words[1]}: no input field");
+                EngineHost.RunFrame();
+                break;
             case "focus":
                 EngineHost.Focus(words[1] == "on");
                 EngineHost.RunFrame();
