@@ -55,9 +55,12 @@ public static class Scenes
         return brick;
     }
 
+    /// <summary>A switch: a thin plate set into a floor tile, pressed down when the cube lands.</summary>
     static Brick Switch(Transform level, string name, float x, float z, Enums.eRewindModes mode, Brick rewindTarget = null)
     {
-        Brick brick = Tile(level, name, x, 0, z, "Trigger");
+        Tile(level, name + "Floor", x, 0, z);
+        Brick brick = Tile(level, name, x, 0.5f, z, "Trigger");
+        brick.transform.localScale = new Vector3(1, 0.2f, 1);
         TriggerAction trigger = brick.ActionsManager.TriggerAction;
         trigger.Enabled = true;
         trigger.RewindMode = mode;
@@ -349,7 +352,7 @@ public static class Scenes
     /// <summary>The part reloaded with every scene load: camera, player and levels.</summary>
     static void BuildPlay(Transform managers)
     {
-        GameObject cameraObject = Obj("Main Camera");
+        GameObject cameraObject = Obj("MainCamera");
         cameraObject.tag = "MainCamera";
         cameraObject.transform.position = new Vector3(3, 12, -6);
         var camera = cameraObject.AddComponent<Camera>();
@@ -486,7 +489,8 @@ public static class Scenes
         LevelData level = Level(levels, 3, "level-0003");
         Transform t = level.transform;
         level.StartBrick = Tile(t, "L3_Start", 0, 0, 0);
-        Platform(Tile(t, "L3_Crusher", 1, 0, 0, "MovingPlatform"), 1, 0, true).Destination.AxisBool = Vector3.zero;
+        Tile(t, "L3_Side", -1, 0, 0);
+        Platform(Tile(t, "L3_Crusher", -2, 0, 0, "MovingPlatform"), -2, 0, true).Destination.AxisBool = Vector3.zero;
 
         Brick checkpoint = Tile(t, "L3_Checkpoint", 0, 0, 4);
         checkpoint.ActionsManager.SetParent = true;

@@ -332,7 +332,7 @@ namespace DG.Tweening
         {
             if (!t.m_Active) return;
             t.m_Backwards = false;
-            t.m_Playing = t.m_Position < t.FullDuration;
+            t.m_Playing = t.m_Position < t.FullDuration || !t.m_Started;
         }
 
         public static void PlayBackwards(this Tween t)

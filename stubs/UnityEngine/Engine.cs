@@ -449,7 +449,7 @@ namespace UnityEngine
                     continue;
                 }
                 object current = top.Current;
-                if (current is IEnumerator nested) { co.m_Stack.Push(nested); continue; }
+                if (current is IEnumerator nested && !(current is CustomYieldInstruction)) { co.m_Stack.Push(nested); continue; }
                 if (current is Coroutine other && other.m_Done) continue;
                 co.m_Wait = current;
                 switch (current)
@@ -494,6 +494,8 @@ namespace UnityEngine
                     return Time.time >= co.m_ResumeTime - 1e-5f && s_Frame >= co.m_ResumeAt;
                 case AsyncOperation op:
                     return op.isDone;
+                case CustomYieldInstruction instruction:
+                    return !instruction.keepWaiting;
                 default:
                     return s_Frame >= co.m_ResumeAt;
             }

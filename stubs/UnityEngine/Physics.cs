@@ -189,13 +189,20 @@ namespace UnityEngine
 
         #region Simulation
 
-        static bool Overlap(Bounds a, Bounds b, float tolerance)
+        /// <summary>
+        /// Triggers need the boxes to overlap; a collision needs faces touching: overlap deeper than
+        /// the contact tolerance on two axes at least, and no gap wider than it on the third.
+        /// </summary>
+        static bool Touch(Bounds a, Bounds b, bool trigger)
         {
+            int overlapping = 0;
             for (int i = 0; i < 3; i++)
             {
-                if (a.max[i] < b.min[i] - tolerance || b.max[i] < a.min[i] - tolerance) return false;
+                float overlap = Math.Min(a.max[i], b.max[i]) - Math.Max(a.min[i], b.min[i]);
+                if (overlap > (trigger ? 1e-3f : k_ContactTolerance)) overlapping++;
+                else if (trigger || overlap < -k_ContactTolerance) return false;
             }
-            return true;
+            return overlapping >= 2;
         }
 
         internal static void Step()
@@ -264,7 +271,7 @@ namespace UnityEngine
                 {
                     if (a == b || (b.attachedRigidbody != null && b.attachedRigidbody == a.attachedRigidbody)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
-                    if (!Overlap(a.bounds, b.bounds, trigger ? -1e-4f : k_ContactTolerance)) continue;
+                    if (!Touch(a.bounds, b.bounds, trigger)) continue;
                     (Collider, Collider) key = a.GetHashCode() < b.GetHashCode() ? (a, b) : (b, a);
                     if (!contacts.Add(key) || s_Contacts.Contains(key)) continue;
                     Collider first = a, second = b;
