@@ -402,7 +402,9 @@ public static class Scenes
             }
         }
         Tile(t, "L1_Wall", 0, 1, 1);
-        Obj("L1_ObstacleModel", Mover(t, "L1_Obstacle", new Vector3(2, 1, 0), "Obstacle", Enums.eCharacterType.Obstacle).transform).AddComponent<MeshRenderer>();
+        MovementController obstacle = Mover(t, "L1_Obstacle", new Vector3(2, 1, 0), "Obstacle", Enums.eCharacterType.Obstacle);
+        obstacle.RePositionOnFinish = true;
+        Obj("L1_ObstacleModel", obstacle.transform).AddComponent<MeshRenderer>();
         return level;
     }
 

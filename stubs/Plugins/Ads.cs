@@ -133,7 +133,7 @@ namespace UnityEngine.Advertisements
 
         public static bool IsReady() => s_Ready;
 
-        /// <summary>The video plays to its end; the next one is ready on the following frame.</summary>
+        /// <summary>The video plays to its end; the next one is ready a second later.</summary>
         public static void Show(string placementId, ShowOptions options)
         {
             if (!s_Ready)
@@ -143,7 +143,7 @@ namespace UnityEngine.Advertisements
             }
             s_Ready = false;
             Console.WriteLine("Ad shown: unity video " + placementId);
-            Engine.NextFrame(() => s_Ready = true);
+            Engine.NextFrame(() => s_Ready = true, 60);
             options?.resultCallback?.Invoke(ShowResult.Finished);
         }
     }

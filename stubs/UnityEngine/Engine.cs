@@ -33,10 +33,10 @@ namespace UnityEngine
         static bool s_InFixed, s_InEnd;
         static float s_FixedAccumulator;
         internal static bool s_QuitRequested;
-        static readonly List<Action> s_Deferred = new List<Action>();
+        static readonly List<(long Frame, Action Action)> s_Deferred = new List<(long, Action)>();
 
-        /// <summary>Runs the action at the start of the next frame (the stand-in services' answers).</summary>
-        internal static void NextFrame(Action action) => s_Deferred.Add(action);
+        /// <summary>Runs the action at the start of a later frame (the stand-in services' answers).</summary>
+        internal static void NextFrame(Action action, int frames = 1) => s_Deferred.Add((s_Frame + frames, action));
 
         internal static IEnumerable<GameObject> LiveObjects()
         {
@@ -595,10 +595,11 @@ namespace UnityEngine
             Time.s_DeltaTime = Time.s_FrameTime * Time.timeScale;
             Time.s_UnscaledDeltaTime = Time.s_FrameTime;
             ProcessScenes();
-            foreach (Action action in s_Deferred.ToArray())
+            foreach ((long Frame, Action Action) deferred in s_Deferred.ToArray())
             {
-                s_Deferred.Remove(action);
-                try { action(); } catch (Exception ex) { LogException(ex); }
+                if (deferred.Frame > s_Frame) continue;
+                s_Deferred.Remove(deferred);
+                try { deferred.Action(); } catch (Exception ex) { LogException(ex); }
             }
             RunStarts();
             s_FixedAccumulator += Time.s_DeltaTime;
