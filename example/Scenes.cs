@@ -419,7 +419,6 @@ public static class Scenes
         Platform(platform, 2, 0, false);
         Brick rotating = Tile(t, "L2_Rotating", 2, 0, -2);
         rotating.ActionsManager.Rotate.Duration = 0.5f;
-        Brick enabled = Tile(t, "L2_Enabled", 3, 0, -2);
         Tile(t, "L2_ObstacleFloor", 2, 0, 2);
         Tile(t, "L2_ObstacleFloor2", 2, 0, 3);
         MovementController obstacle = Mover(t, "L2_Obstacle", new Vector3(2, 1, 2), "Obstacle", Enums.eCharacterType.Obstacle);
@@ -429,9 +428,6 @@ public static class Scenes
         BrickTriggers triggers = Switch(t, "L2_Switch", 1, 0, Enums.eRewindModes.Exit).ActionsManager.TriggerAction.BrickTriggers;
         triggers.MovePlatformTrigger = new[] { Link(new MovePlatformTrigger(), platform) };
         triggers.RotateTrigger = new[] { Link(new RotateTrigger(), rotating, Enums.eDirection.Up) };
-        var enable = Link(new EnablerTrigger(), enabled);
-        enable.Rotate = true;
-        triggers.EnableTrigger = new[] { enable };
         triggers.MoveObstacleTrigger = new[] { Link(new MoveObstacleTrigger(), obstacleBrick, Enums.eDirection.Forward) };
 
         Brick lift = Tile(t, "L2_Lift", 2, 0, -1);
@@ -477,9 +473,11 @@ public static class Scenes
         explode.ExplodeTarget = Tile(t, "L2_Doomed", 12, 0, 1);
 
         Brick flipper = Tile(t, "L2_Flipper", 13, 0, 0);
-        flipper.ActionsManager.Rotate.Enabled = true;
         flipper.ActionsManager.Rotate.InteractType = Enums.eInteractType.Exit;
         Tile(flipper.transform, "L2_FlipperChild", 0, -1, 0);
+        var enable = Link(new EnablerTrigger(), flipper);
+        enable.Rotate = true;
+        triggers.EnableTrigger = new[] { enable };
 
         Tile(t, "L2_End", 14, 0, 0).ActionsManager.IsEndLevel = true;
         return level;
@@ -496,7 +494,12 @@ public static class Scenes
 
         Brick checkpoint = Tile(t, "L3_Checkpoint", 0, 0, 4);
         checkpoint.ActionsManager.SetParent = true;
-        checkpoint.ActionsManager.AttachedRigidBody = true;
+        MoveAction lift = checkpoint.ActionsManager.MoveAction;
+        lift.Enabled = true;
+        lift.RunOnce = true;
+        var rise = new MoveTarget { Target = checkpoint, Destination = new Destination(new Vector3(0, 0.5f, 0), new Vector3(0, 1, 0)) };
+        rise.Destination.IsRelative = true;
+        lift.MoveTargets.Add(rise);
         Brick bridge = Tile(t, "L3_Bridge", 1, 0, 1);
         Brick spinner = Tile(t, "L3_Spinner", 1, 0, 3);
         Tile(t, "L3_ObstacleFloor", -1, 0, 2);
@@ -515,6 +518,7 @@ public static class Scenes
 
         Brick platform = Tile(t, "L3_Platform", 0, 0, 7, "MovingPlatform");
         Platform(platform, 3, 1, false);
+        platform.ActionsManager.AttachedRigidBody = true;
         var enable = Link(new EnablerTrigger(), spinner);
         enable.Rotate = true;
         Switch(t, "L3_SwitchNone", 0, 5, Enums.eRewindModes.None).ActionsManager.TriggerAction.BrickTriggers.EnableTrigger = new[] { enable };

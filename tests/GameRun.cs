@@ -45,6 +45,28 @@ public sealed class GameRun : IDisposable
 
     public string Errors { get; private set; }
 
+    /// <summary>Changes the save the game wrote, as a test's own setup.</summary>
+    public void EditSave(Action<GameData> edit)
+    {
+        var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+        string path = Path.Combine(DataPath, "GameData.gd");
+        GameData data;
+        using (FileStream stream = File.OpenRead(path)) data = (GameData)formatter.Deserialize(stream);
+        edit(data);
+        using (FileStream stream = File.Create(path)) formatter.Serialize(stream, data);
+    }
+
+    /// <summary>A save that has reached the level of that UniqueID, every level before it open.</summary>
+    public void StartAt(string uniqueId)
+    {
+        Play("wait 1");
+        EditSave(data =>
+        {
+            foreach (GameLevelData level in data.LevelsDataDic.Values) level.IsLocked = string.CompareOrdinal(level.LevelUniqueID, uniqueId) > 0;
+            data.LastLevelPlayed = data.LevelsDataDic[uniqueId];
+        });
+    }
+
     public void Dispose()
     {
         try { Directory.Delete(DataPath, true); } catch (IOException) { }

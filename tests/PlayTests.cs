@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
 /// <summary>Jobs A2, B1, B13, B14 and B15, played from the example.</summary>
@@ -164,14 +163,7 @@ public class PlayTests
     {
         using (var run = new GameRun())
         {
-            run.Play(Output.CompleteLevel1.Concat(new[] { "wait 3" }).ToArray());
-            var formatter = new BinaryFormatter();
-            string path = Path.Combine(run.DataPath, "GameData.gd");
-            GameData data;
-            using (FileStream stream = File.OpenRead(path)) data = (GameData)formatter.Deserialize(stream);
-            foreach (GameLevelData level in data.LevelsDataDic.Values) level.IsLocked = false;
-            data.LastLevelPlayed = data.LevelsDataDic["level-0003"];
-            using (FileStream stream = File.Create(path)) formatter.Serialize(stream, data);
+            run.StartAt("level-0003");
 
             string[] output = run.Play("wait 4", "status", "click NextLevel", "wait 1", "status", "click SubscribeYes", "wait 4", "status");
             string[] statuses = output.Statuses();

@@ -86,15 +86,21 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Holds the connected body where it was against this body when connected.</summary>
     public class Joint : Component
     {
         private Rigidbody m_ConnectedBody;
-        internal Vector3 m_LastPosition;
+        internal Vector3 m_Offset, m_LastPosition;
 
         public Rigidbody connectedBody
         {
             get { return m_ConnectedBody; }
-            set { m_ConnectedBody = value; m_LastPosition = transform.position; }
+            set
+            {
+                m_ConnectedBody = value;
+                m_LastPosition = transform.position;
+                if (value != null) m_Offset = value.position - transform.position;
+            }
         }
     }
 
@@ -216,7 +222,7 @@ namespace UnityEngine
                 Vector3 now = joint.transform.position;
                 if (joint.connectedBody != null)
                 {
-                    joint.connectedBody.position += now - joint.m_LastPosition;
+                    joint.connectedBody.position = now + joint.m_Offset;
                     joint.connectedBody.velocity = (now - joint.m_LastPosition) / dt;
                 }
                 joint.m_LastPosition = now;
