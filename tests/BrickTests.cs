@@ -116,13 +116,14 @@ public class BrickTests
     [Fact]
     public void RewindModesReleaseTheSwitchesEachTheirOwnWay()
     {
-        string[] output = Level3("show L3_Bridge", "key W", "wait 0.5", "key W", "wait 0.5", "show L3_SwitchTime",
-            "key W", "wait 0.5", "show L3_SwitchRepeat", "key W", "wait 0.5", "show L3_Bridge", "show L3_SwitchTime", "show L3_SwitchTarget", "show L3_SwitchRepeat",
-            "key W", "wait 0.5", "key W", "wait 0.3", "show L3_SwitchNone");
+        string[] output = Level3("show L3_Bridge", "key W", "wait 0.7", "key W", "wait 0.7", "show L3_SwitchTime",
+            "key W", "wait 0.7", "show L3_SwitchRepeat", "show L3_SwitchTarget", "key W", "wait 1", "show L3_Bridge", "show L3_SwitchTime", "show L3_SwitchTarget", "show L3_SwitchRepeat",
+            "key W", "wait 0.7", "key W", "wait 0.7", "show L3_SwitchNone");
         Assert.Contains("rot=(0.00, 0.00, 180.00)", output.First(l => l.StartsWith("show L3_Bridge ")));
         Assert.Contains("scale=(1.00, 0.15, 1.00)", output.First(l => l.StartsWith("show L3_SwitchTime ")));
         Assert.Contains("rot=(0.00, 0.00, 0.00)", output.Shown("L3_Bridge"));
         Assert.Contains("scale=(1.00, 0.15, 1.00)", output.First(l => l.StartsWith("show L3_SwitchRepeat ")));
+        Assert.Contains("scale=(1.00, 0.15, 1.00)", output.First(l => l.StartsWith("show L3_SwitchTarget ")));
         Assert.Contains("scale=(1.00, 0.20, 1.00)", output.Shown("L3_SwitchTime"));
         Assert.Contains("scale=(1.00, 0.20, 1.00)", output.Shown("L3_SwitchTarget"));
         Assert.Contains("scale=(1.00, 0.20, 1.00)", output.Shown("L3_SwitchRepeat"));
