@@ -91,8 +91,13 @@ public static class Program
             return;
         }
         Transform t = go.transform;
-        string text = go.GetComponent<Text>()?.text ?? go.GetComponent<TextMesh>()?.text;
-        Console.WriteLine($"show {name} active={go.activeInHierarchy} pos={t.position} rot={t.eulerAngles} scale={t.localScale}" + (text == null ? string.Empty : $" text=\"{Flat(text)}\""));
+        string text = go.GetComponent<Text>()?.text ?? go.GetComponent<TextMesh>()?.text ?? go.GetComponent<InputField>()?.text;
+        Sprite sprite = go.GetComponent<Image>()?.sprite;
+        AudioSource[] sources = go.GetComponents<AudioSource>();
+        Console.WriteLine($"show {name} active={go.activeInHierarchy} pos={t.position} rot={t.eulerAngles} scale={t.localScale}"
+            + (text == null ? string.Empty : $" text=\"{Flat(text)}\"")
+            + (sprite == null ? string.Empty : $" sprite={sprite.name}")
+            + (sources.Length == 0 ? string.Empty : " mute=" + string.Join(",", sources.Select(a => a.mute))));
     }
 
     static void Status()

@@ -320,6 +320,7 @@ public static class Scenes
         var debug = Obj("DebugManager", r).AddComponent<DebugManager>();
         debug.DebugPanel = Obj("DebugPanel", hud.transform, true);
         debug.DebugText = Txt("DebugText", debug.DebugPanel.transform);
+        Btn("DebugClear", debug.DebugPanel.transform, debug.ClearDebugText);
         debug.DebugPanel.SetActive(false);
 
         var settings = Obj("SettingsManager", r).AddComponent<SettingsManager>();
