@@ -4,25 +4,18 @@ using Xunit;
 /// <summary>Jobs B2 to B12: what the bricks of levels 2 and 3 do as the cube lands and leaves.</summary>
 public class BrickTests
 {
-    static string[] Level2(params string[] commands)
+    static string[] From(string uniqueId, string[] commands)
     {
         using (var run = new GameRun())
         {
-            run.StartAt("level-0002");
+            run.StartAt(uniqueId);
             return run.Play(new[] { "wait 4" }.Concat(commands).ToArray());
         }
     }
 
-    static string[] Level3(params string[] commands)
-    {
-        using (var run = new GameRun())
-        {
-            run.StartAt("level-0003");
-            return run.Play(new[] { "wait 4" }.Concat(commands).ToArray());
-        }
-    }
+    static string[] Level2(params string[] commands) => From("level-0002", commands);
 
-    static float Y(string shown) => float.Parse(shown.Split("pos=(")[1].Split(", ")[1], System.Globalization.CultureInfo.InvariantCulture);
+    static string[] Level3(params string[] commands) => From("level-0003", commands);
 
     [Fact]
     public void SwitchFiresItsTriggersAndIsReleasedOnExit()
