@@ -400,11 +400,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutine(Coroutine co)
-        {
-            if (co != null) Finish(co, false);
-        }
-
         internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in s_Coroutines.ToArray())
@@ -617,7 +612,6 @@ namespace UnityEngine
                 s_InFixed = false;
             }
             Time.s_Time += Time.s_DeltaTime;
-            Time.s_UnscaledTime += Time.s_UnscaledDeltaTime;
             RunStarts();
             Broadcast("Update");
             Resume(ReadyInUpdate);
@@ -645,8 +639,6 @@ namespace UnityEngine.SceneManagement
         public string name { get; }
         public int handle { get; }
         internal Scene(string name, int handle) { this.name = name; this.handle = handle; }
-        public bool isLoaded { get { int h = handle; return Engine.s_Loaded.Any(s => s.handle == h); } }
-        public bool IsValid() => handle != 0;
     }
 
     public static class SceneManager
@@ -668,7 +660,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.LoadAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Engine.LoadAsync(sceneName, mode);
         public static AsyncOperation UnloadSceneAsync(string sceneName) => Engine.Unload(sceneName);
-        public static Scene GetActiveScene() => Engine.s_ActiveScene;
     }
 }
 

@@ -112,7 +112,6 @@ namespace UnityEngine
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
         public Rigidbody rigidbody => collider.attachedRigidbody;
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     public struct RaycastHit
@@ -137,8 +136,9 @@ namespace UnityEngine
             return new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
         }
 
-        static List<Collider> Colliders() =>
-            Engine.LiveObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Collider>()).Where(c => c.enabled).ToList();
+        static List<GameObject> Active() => Engine.LiveObjects().Where(go => go.activeInHierarchy).ToList();
+
+        static List<Collider> Colliders(List<GameObject> active) => active.SelectMany(go => go.GetComponents<Collider>()).Where(c => c.enabled).ToList();
 
         #region Queries
 
@@ -146,7 +146,7 @@ namespace UnityEngine
         {
             var hits = new List<RaycastHit>();
             Vector3 d = direction.normalized;
-            foreach (Collider collider in Colliders())
+            foreach (Collider collider in Colliders(Active()))
             {
                 if ((layerMask & 1 << collider.gameObject.layer) == 0) continue;
                 Bounds b = collider.bounds;
@@ -214,10 +214,11 @@ namespace UnityEngine
         internal static void Step()
         {
             float dt = Time.fixedDeltaTime;
-            List<Collider> colliders = Colliders();
-            List<Rigidbody> bodies = Engine.LiveObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Rigidbody>()).ToList();
+            List<GameObject> active = Active();
+            List<Collider> colliders = Colliders(active);
+            List<Rigidbody> bodies = active.SelectMany(go => go.GetComponents<Rigidbody>()).ToList();
 
-            foreach (Joint joint in Engine.LiveObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Joint>()).ToList())
+            foreach (Joint joint in active.SelectMany(go => go.GetComponents<Joint>()))
             {
                 Vector3 now = joint.transform.position;
                 if (joint.connectedBody != null)
@@ -288,9 +289,8 @@ namespace UnityEngine
                     }
                     else
                     {
-                        Vector3 relative = first.attachedRigidbody.velocity - (second.attachedRigidbody != null ? second.attachedRigidbody.velocity : Vector3.zero);
-                        messages.Add(() => Engine.SendToObject(first.gameObject, "OnCollisionEnter", new Collision { collider = second, relativeVelocity = relative }));
-                        messages.Add(() => Engine.SendToObject(second.gameObject, "OnCollisionEnter", new Collision { collider = first, relativeVelocity = relative }));
+                        messages.Add(() => Engine.SendToObject(first.gameObject, "OnCollisionEnter", new Collision { collider = second }));
+                        messages.Add(() => Engine.SendToObject(second.gameObject, "OnCollisionEnter", new Collision { collider = first }));
                     }
                 }
             }

@@ -10,15 +10,12 @@ namespace UnityEngine
     public static class Time
     {
         internal static float s_FrameTime = 1f / 60f;
-        internal static float s_DeltaTime, s_UnscaledDeltaTime, s_Time, s_UnscaledTime, s_FixedTime;
+        internal static float s_DeltaTime, s_UnscaledDeltaTime, s_Time, s_FixedTime;
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
         public static float deltaTime => Engine.InFixedStep ? fixedDeltaTime : s_DeltaTime;
         public static float time => Engine.InFixedStep ? s_FixedTime : s_Time;
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
-        public static float unscaledTime => s_UnscaledTime;
-        public static float fixedTime => s_FixedTime;
-        public static int frameCount => (int)Engine.s_Frame;
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -41,15 +38,13 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
-        static readonly bool[] s_MouseDown = new bool[3], s_MouseUp = new bool[3], s_MouseHeld = new bool[3];
+        static readonly bool[] s_MouseDown = new bool[3], s_MouseUp = new bool[3];
         static readonly List<Touch> s_Touches = new List<Touch>();
         static Vector3 s_MousePosition;
 
         public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => s_KeysDown.Contains(key);
         public static bool GetMouseButtonDown(int button) => s_MouseDown[button];
         public static bool GetMouseButtonUp(int button) => s_MouseUp[button];
-        public static bool GetMouseButton(int button) => s_MouseHeld[button];
         public static Vector3 mousePosition => s_MousePosition;
         public static int touchCount => s_Touches.Count;
         public static Touch GetTouch(int index) => s_Touches[index];
@@ -60,7 +55,6 @@ namespace UnityEngine
         {
             s_MousePosition = position;
             if (down) s_MouseDown[0] = true; else s_MouseUp[0] = true;
-            s_MouseHeld[0] = down;
         }
 
         internal static void AddTouch(Vector2 position, TouchPhase phase) => s_Touches.Add(new Touch { position = position, phase = phase });
@@ -93,7 +87,6 @@ namespace UnityEngine
 
         public static string persistentDataPath => s_DataPath;
         public static bool isEditor => false;
-        public static bool isPlaying => true;
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static string identifier => "com.example.cube";
         public static SystemLanguage systemLanguage => SystemLanguage.English;
@@ -168,8 +161,6 @@ namespace UnityEngine
             File.WriteAllLines(FilePath, prefs.Select(p => p.Key + "=" + p.Value));
         }
 
-        public static bool HasKey(string key) => Read().ContainsKey(key);
-        public static void Save() { }
     }
 
     public static class SystemInfo

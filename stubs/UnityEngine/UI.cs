@@ -220,15 +220,6 @@ namespace UnityEngine
     {
         public float orthographicSize = 10f;
 
-        public static Camera main
-        {
-            get
-            {
-                GameObject go = GameObject.FindGameObjectWithTag("MainCamera");
-                return go == null ? null : go.GetComponent<Camera>();
-            }
-        }
-
         public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
 
         /// <summary>An orthographic view looking down on the board.</summary>
@@ -247,8 +238,7 @@ namespace UnityEngine
         public AudioClip clip;
         public bool mute;
         public float volume = 1f;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+        public void Play() { }
         public void PlayOneShot(AudioClip clip) { }
     }
 
