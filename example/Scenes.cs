@@ -522,8 +522,9 @@ public static class Scenes
         platform.ActionsManager.AttachedRigidBody = true;
         var enable = Link(new EnablerTrigger(), spinner);
         enable.Rotate = true;
-        Switch(t, "L3_SwitchNone", 0, 5, Enums.eRewindModes.None).ActionsManager.TriggerAction.BrickTriggers.EnableTrigger = new[] { enable };
-        Switch(t, "L3_SwitchTargetOnly", 0, 6, Enums.eRewindModes.RewindTargetOnly, checkpoint).ActionsManager.TriggerAction.BrickTriggers.MovePlatformTrigger =
+        Brick switchNone = Switch(t, "L3_SwitchNone", 0, 5, Enums.eRewindModes.None);
+        switchNone.ActionsManager.TriggerAction.BrickTriggers.EnableTrigger = new[] { enable };
+        Switch(t, "L3_SwitchTargetOnly", 0, 6, Enums.eRewindModes.RewindTargetOnly, switchNone).ActionsManager.TriggerAction.BrickTriggers.MovePlatformTrigger =
             new[] { Link(new MovePlatformTrigger(), platform) };
 
         Tile(t, "L3_End", 3, 0, 8).ActionsManager.IsEndLevel = true;

@@ -17,16 +17,12 @@ public class ForbiddenDirectionsAction : Actions
 
     protected override void OnInteractExit(MovementController i_MovementController)
     {
-        // Leaving clears the runner's own flags. Because Directions is a shared object assigned on
-        // entry, this may also clear this block's settings.
-        i_MovementController.ForbiddenDirections.Left = false;
-        i_MovementController.ForbiddenDirections.Up = false;
-        i_MovementController.ForbiddenDirections.Right = false;
-        i_MovementController.ForbiddenDirections.Down = false;
+        // Leaving gives the runner a fresh, empty set, so this block's own settings stay as they are.
+        i_MovementController.ForbiddenDirections = new Directions();
     }
 
     /// <summary>
-    /// Assigns the object itself, not a copy, for when it fires.
+    /// Hands this block's set to the runner while it stands here; leaving replaces it.
     /// </summary>
     protected override void OnInteract(MovementController i_MovementController)
     {

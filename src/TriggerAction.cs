@@ -34,8 +34,7 @@ public class TriggerAction : Actions
         // on.
         if (RewindMode == Enums.eRewindModes.Target && RewindTarget != null && RewindTarget.ActionsManager.TriggerAction.TriggerState == Enums.eTriggerState.Off)
         {
-            RewindTarget.ActionsManager.MoveAction.Rewind();
-            RewindTarget.ActionsManager.TriggerAction.TriggerState = Enums.eTriggerState.On;
+            rewindTargetOnly();
         }
         switch (RewindMode)
         {
@@ -96,6 +95,9 @@ public class TriggerAction : Actions
     }
     private void rewindTargetOnly()
     {
+        // The target switch's press is played back and it is marked On; this switch stays pressed.
+        RewindTarget.ActionsManager.MoveAction.Rewind();
+        RewindTarget.ActionsManager.TriggerAction.TriggerState = Enums.eTriggerState.On;
     }
     private void rewindTriggerOnly()
     {

@@ -53,8 +53,9 @@ public class BrickTests
     public void ForbiddenDirectionsHoldOnlyWhileOnTheBrick()
     {
         string[] output = Level2("key D", "wait 0.5", "key D", "wait 0.5", "key D", "wait 0.5", "key D", "wait 0.5", "key W", "wait 0.5", "status",
-            "key D", "wait 2", "key W", "wait 5");
+            "key A", "wait 0.5", "key D", "wait 0.5", "key W", "wait 0.5", "status", "key D", "wait 2", "key W", "wait 5");
         Assert.Contains("player=(4.0, 1.0, 0.0)", output.Statuses()[0]);
+        Assert.Contains("player=(4.0, 1.0, 0.0)", output.Statuses()[1]);
         Assert.Contains(output, l => l.StartsWith("GA event GameOver | 2 | LevelAttempts | 1"));
     }
 
@@ -111,7 +112,7 @@ public class BrickTests
     {
         string[] output = Level3("show L3_Bridge", "key W", "wait 0.7", "key W", "wait 0.7", "show L3_SwitchTime",
             "key W", "wait 0.7", "show L3_SwitchRepeat", "show L3_SwitchTarget", "key W", "wait 1", "show L3_Bridge", "show L3_SwitchTime", "show L3_SwitchTarget", "show L3_SwitchRepeat",
-            "key W", "wait 0.7", "key W", "wait 0.7", "show L3_SwitchNone");
+            "key W", "wait 0.7", "key W", "wait 1", "show L3_SwitchNone", "show L3_SwitchTargetOnly");
         Assert.Contains("rot=(0.00, 0.00, 180.00)", output.First(l => l.StartsWith("show L3_Bridge ")));
         Assert.Contains("scale=(1.00, 0.15, 1.00)", output.First(l => l.StartsWith("show L3_SwitchTime ")));
         Assert.Contains("rot=(0.00, 0.00, 0.00)", output.Shown("L3_Bridge"));
@@ -120,7 +121,8 @@ public class BrickTests
         Assert.Contains("scale=(1.00, 0.20, 1.00)", output.Shown("L3_SwitchTime"));
         Assert.Contains("scale=(1.00, 0.20, 1.00)", output.Shown("L3_SwitchTarget"));
         Assert.Contains("scale=(1.00, 0.20, 1.00)", output.Shown("L3_SwitchRepeat"));
-        Assert.Contains("scale=(1.00, 0.15, 1.00)", output.Shown("L3_SwitchNone"));
+        Assert.Contains("scale=(1.00, 0.20, 1.00)", output.Shown("L3_SwitchNone"));
+        Assert.Contains("scale=(1.00, 0.15, 1.00)", output.Shown("L3_SwitchTargetOnly"));
     }
 
     [Fact]

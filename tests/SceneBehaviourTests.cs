@@ -35,9 +35,12 @@ public class SceneBehaviourTests : IDisposable
         GameObject go = Make("Fader", Vector3.zero);
         var fader = go.AddComponent<AlphaFader>();
         fader.Renderer = go.AddComponent<MeshRenderer>();
+        fader.Ease = Ease.InQuad;
         go.SetActive(true);
-        Run(1.02f);
-        Assert.InRange(fader.Renderer.material.GetColor("_TintColor").a, 0.10f, 0.14f);
+        Run(0.5f);
+        Assert.InRange(fader.Renderer.material.GetColor("_TintColor").a, 0.72f, 0.84f);
+        Run(0.52f);
+        Assert.InRange(fader.Renderer.material.GetColor("_TintColor").a, 0.10f, 0.16f);
         Run(1f);
         Assert.InRange(fader.Renderer.material.GetColor("_TintColor").a, 0.95f, 1f);
     }
