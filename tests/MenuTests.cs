@@ -171,13 +171,15 @@ public class MenuTests
         using (var run = new GameRun())
         {
             string[] output = run.Play(new[] { "wait 1", "show LevelNumber", "wait 3", "show LevelTimer", "show Tutorial1" }
-                .Concat(Output.CompleteLevel1.Skip(1)).Concat(new[] { "wait 3.5", "show LevelNumber", "show LevelTimer", "show Tutorial1" }).ToArray());
+                .Concat(Output.CompleteLevel1.Skip(1)).Concat(new[] { "wait 3.5", "show LevelNumber", "show LevelTimer", "show Tutorial1", "click PrevLevel", "wait 3.5", "show Tutorial1" }).ToArray());
+            string[] tutorial = output.Where(l => l.StartsWith("show Tutorial1 ")).ToArray();
             Assert.Contains("text=\"1\"", output.First(l => l.StartsWith("show LevelNumber ")));
             Assert.Contains("text=\"00:03\"", output.First(l => l.StartsWith("show LevelTimer ")));
-            Assert.StartsWith("show Tutorial1 active=True", output.First(l => l.StartsWith("show Tutorial1 ")));
+            Assert.StartsWith("show Tutorial1 active=True", tutorial[0]);
             Assert.Contains("text=\"2\"", output.Shown("LevelNumber"));
             Assert.Contains("text=\"00:02\"", output.Shown("LevelTimer"));
-            Assert.StartsWith("show Tutorial1 active=False", output.Shown("Tutorial1"));
+            Assert.StartsWith("show Tutorial1 active=False", tutorial[1]);
+            Assert.StartsWith("show Tutorial1 active=True", tutorial[2]);
         }
     }
 
