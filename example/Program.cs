@@ -61,6 +61,10 @@ public static class Program
                 EngineHost.Focus(words[1] == "on");
                 EngineHost.RunFrame();
                 break;
+            case "network":
+                EngineHost.NetworkOn = words[1] == "on";
+                EngineHost.RunFrame();
+                break;
             case "wait":
                 EngineHost.RunSeconds(numbers[0]);
                 break;

@@ -19,6 +19,25 @@ public class ServiceTests
     }
 
     [Fact]
+    public void WithoutNetworkAdsFailAndAPacingSlotShowsTheCrossPromotionThatEscapeCloses()
+    {
+        using (var run = new GameRun())
+        {
+            var commands = new System.Collections.Generic.List<string> { "network off", "wait 4" };
+            for (int i = 0; i < 5; i++) commands.AddRange(new[] { "key S", "wait 5" });
+            commands.AddRange(new[] { "show CrossPromotionAd", "key Escape", "show CrossPromotionAd" });
+            string[] output = run.Play(commands.ToArray());
+            Assert.Contains(output, l => l.StartsWith("GA event BannerFailedToLoad | Reason | Network Error"));
+            Assert.Contains(output, l => l.StartsWith("GA event InterstitialFailedToLoad | Reason | Network Error"));
+            int ad = System.Array.FindIndex(output, l => l.StartsWith("GA event Impression | CrossPromotionAd | None"));
+            Assert.StartsWith("GA event GameOver | 1 | TotalSessionAttempts | 5", output[ad - 1]);
+            Assert.StartsWith("show CrossPromotionAd active=True", output.First(l => l.StartsWith("show CrossPromotionAd ")));
+            Assert.StartsWith("show CrossPromotionAd active=False", output.Shown("CrossPromotionAd"));
+            Assert.DoesNotContain("Ad shown: interstitial", output);
+        }
+    }
+
+    [Fact]
     public void BuyingFailsUnpaidAndLevelsStayLocked()
     {
         using (var run = new GameRun())

@@ -1,6 +1,7 @@
 // Stand-in for the Google Mobile Ads plug-in (GoogleMobileAds.Api) and Unity Ads
-// (UnityEngine.Advertisements), with no network: every request is filled on a later frame, a shown
-// ad opens and closes at once, a rewarded video finishes and rewards. Each shown ad is printed.
+// (UnityEngine.Advertisements), with no ad network: every request is filled on a later frame, or
+// fails there while the device has no network (EngineHost.NetworkOn); a shown ad opens and closes
+// at once, a rewarded video finishes and rewards. Each shown ad is printed.
 using System;
 using UnityEngine;
 
@@ -37,7 +38,7 @@ namespace GoogleMobileAds.Api
         public double Amount { get; set; }
     }
 
-    /// <summary>The ad events; a load is answered on the next frame.</summary>
+    /// <summary>The ad events; a load is answered on the next frame, an ad already loaded stays so.</summary>
     public abstract class AdBase
     {
         public event EventHandler<EventArgs> OnAdLoaded;
@@ -47,13 +48,19 @@ namespace GoogleMobileAds.Api
         protected bool m_Loaded;
         protected bool m_Destroyed;
 
-        protected void Load()
+        protected void Load(Action onLoaded = null)
         {
             Engine.NextFrame(() =>
             {
                 if (m_Destroyed) return;
+                if (!EngineHost.NetworkOn)
+                {
+                    OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
+                    return;
+                }
                 m_Loaded = true;
                 OnAdLoaded?.Invoke(this, EventArgs.Empty);
+                onLoaded?.Invoke();
             });
         }
 
@@ -74,11 +81,7 @@ namespace GoogleMobileAds.Api
     {
         public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
 
-        public void LoadAd(AdRequest request)
-        {
-            Load();
-            Engine.NextFrame(() => Console.WriteLine("Ad shown: banner"));
-        }
+        public void LoadAd(AdRequest request) => Load(() => Console.WriteLine("Ad shown: banner"));
 
         public void SetPosition(AdPosition position) { }
     }
@@ -131,12 +134,13 @@ namespace UnityEngine.Advertisements
         /// <summary>The first video is ready on the next frame.</summary>
         public static void Initialize(string gameId) => Engine.NextFrame(() => s_Ready = true);
 
-        public static bool IsReady() => s_Ready;
+        /// <summary>No video is ready while the device has no network.</summary>
+        public static bool IsReady() => s_Ready && EngineHost.NetworkOn;
 
         /// <summary>The video plays to its end; the next one is ready a second later.</summary>
         public static void Show(string placementId, ShowOptions options)
         {
-            if (!s_Ready)
+            if (!IsReady())
             {
                 options?.resultCallback?.Invoke(ShowResult.Failed);
                 return;

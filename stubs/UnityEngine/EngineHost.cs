@@ -1,6 +1,6 @@
 // Stand-in for what the Unity player and its EventSystem do around the game's scripts: register
-// the scenes, set the data folder, load the first scene, run frames, feed input and clicks, and
-// tell when the game asked to quit.
+// the scenes, set the data folder, load the first scene, run frames, feed input and clicks, switch
+// the device's network, and tell when the game asked to quit.
 using System;
 using System.IO;
 using UnityEngine.UI;
@@ -35,6 +35,9 @@ namespace UnityEngine
         public static void Mouse(Vector2 position, bool down) => Input.Mouse(position, down);
 
         public static void Touch(Vector2 position, bool began) => Input.AddTouch(position, began ? TouchPhase.Began : TouchPhase.Ended);
+
+        /// <summary>Whether the device has a network; the ad stand-ins fill no request without it.</summary>
+        public static bool NetworkOn { get; set; } = true;
 
         public static void Focus(bool hasFocus) => Engine.SendToAll("OnApplicationFocus", hasFocus);
 
