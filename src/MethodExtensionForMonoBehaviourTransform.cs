@@ -48,23 +48,17 @@ public static class MethodExtensionForMonoBehaviourTransform
 
     public static void SetX(this Transform i_Transform, float i_X)
     {
-        Vector3 position = i_Transform.position;
-        position.x = i_X;
-        i_Transform.position = position;
+        i_Transform.position = i_Transform.position.Change(x: i_X);
     }
 
     public static void SetLocalX(this Transform i_Transform, float i_X)
     {
-        Vector3 position = i_Transform.localPosition;
-        position.x = i_X;
-        i_Transform.localPosition = position;
+        i_Transform.localPosition = i_Transform.localPosition.Change(x: i_X);
     }
 
     public static void SetLocalY(this Transform i_Transform, float i_Y)
     {
-        Vector3 position = i_Transform.localPosition;
-        position.y = i_Y;
-        i_Transform.localPosition = position;
+        i_Transform.localPosition = i_Transform.localPosition.Change(y: i_Y);
     }
 
     public static void SetLayerRecursively(this Transform i_Transform, Enums.Layers i_Layer)

@@ -46,6 +46,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The live objects that are active in the hierarchy when the caller reaches them.</summary>
+        internal static IEnumerable<GameObject> ActiveObjects() => LiveObjects().Where(go => go.activeInHierarchy);
+
         internal static void Register(GameObject go)
         {
             go.m_Live = s_Loading == 0;
@@ -206,21 +209,22 @@ namespace UnityEngine
             else if (o is Component c && !(c is Transform))
             {
                 if (c is Behaviour b && b.m_EnableSent) { b.m_EnableSent = false; Send(c, "OnDisable"); }
-                if (c is MonoBehaviour mb) StopCoroutines(mb);
-                if (c.m_Awoken) Send(c, "OnDestroy");
-                c.m_Destroyed = true;
+                Retire(c);
                 c.gameObject.m_Components.Remove(c);
             }
         }
 
+        /// <summary>Stops the component's coroutines, sends OnDestroy if it woke, and marks it destroyed.</summary>
+        static void Retire(Component c)
+        {
+            if (c is MonoBehaviour mb) StopCoroutines(mb);
+            if (c.m_Awoken) Send(c, "OnDestroy");
+            c.m_Destroyed = true;
+        }
+
         static void Kill(GameObject go)
         {
-            foreach (Component c in go.m_Components.ToArray())
-            {
-                if (c is MonoBehaviour mb) StopCoroutines(mb);
-                if (c.m_Awoken) Send(c, "OnDestroy");
-                c.m_Destroyed = true;
-            }
+            foreach (Component c in go.m_Components.ToArray()) Retire(c);
             go.m_Destroyed = true;
             s_Objects.Remove(go);
             foreach (Transform child in go.transform.m_Children.ToArray()) Kill(child.gameObject);
@@ -347,9 +351,8 @@ namespace UnityEngine
 
         static void Broadcast(string message, params object[] args)
         {
-            foreach (GameObject go in s_Objects.ToArray())
+            foreach (GameObject go in ActiveObjects())
             {
-                if (!go.m_Live || go.m_Destroyed || !go.activeInHierarchy) continue;
                 foreach (Component c in go.m_Components.ToArray())
                 {
                     if (c is MonoBehaviour mb && mb.m_Started && mb.isActiveAndEnabled) Send(c, message, args);
@@ -367,10 +370,7 @@ namespace UnityEngine
 
         internal static void SendToAll(string message, params object[] args)
         {
-            foreach (GameObject go in s_Objects.ToArray())
-            {
-                if (go.m_Live && !go.m_Destroyed && go.activeInHierarchy) SendToObject(go, message, args);
-            }
+            foreach (GameObject go in ActiveObjects()) SendToObject(go, message, args);
         }
 
         static void RunStarts()

@@ -53,9 +53,9 @@ namespace UnityEngine
         /// </summary>
         public static bool Click(string name)
         {
-            foreach (GameObject go in Engine.LiveObjects())
+            foreach (GameObject go in Engine.ActiveObjects())
             {
-                if (go.name != name || !go.activeInHierarchy) continue;
+                if (go.name != name) continue;
                 Selectable selectable = go.GetComponent<Selectable>();
                 if (selectable == null || !selectable.interactable || !selectable.enabled) continue;
                 try

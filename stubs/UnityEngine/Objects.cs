@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine.SceneManagement;
 
@@ -40,9 +41,8 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original);
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (GameObject go in Engine.LiveObjects())
+            foreach (GameObject go in Engine.ActiveObjects())
             {
-                if (!go.activeInHierarchy) continue;
                 T found = go.GetComponent<T>();
                 if (found != null) return found;
             }
@@ -139,23 +139,9 @@ namespace UnityEngine
             return default(T);
         }
 
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.LiveObjects())
-            {
-                if (go.name == name && go.activeInHierarchy) return go;
-            }
-            return null;
-        }
+        public static GameObject Find(string name) => Engine.ActiveObjects().FirstOrDefault(go => go.name == name);
 
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.LiveObjects())
-            {
-                if (go.tag == tag && go.activeInHierarchy) return go;
-            }
-            return null;
-        }
+        public static GameObject FindGameObjectWithTag(string tag) => Engine.ActiveObjects().FirstOrDefault(go => go.tag == tag);
 
     }
 

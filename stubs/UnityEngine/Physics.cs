@@ -136,7 +136,7 @@ namespace UnityEngine
             return new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
         }
 
-        static List<GameObject> Active() => Engine.LiveObjects().Where(go => go.activeInHierarchy).ToList();
+        static List<GameObject> Active() => Engine.ActiveObjects().ToList();
 
         static List<Collider> Colliders(List<GameObject> active) => active.SelectMany(go => go.GetComponents<Collider>()).Where(c => c.enabled).ToList();
 
