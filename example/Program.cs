@@ -112,7 +112,7 @@ public static class Program
         MessageBox open = factory == null ? null : new[] { factory.InfoMessageBox, factory.RateMessageBox, factory.SubscribeMessageBox, factory.QuitMessageBox,
             factory.SkinUnlockMessageBox, factory.LevelUnlockMessageBox, factory.AllLevelsUnlockMessageBox }.FirstOrDefault(b => b.gameObject.activeInHierarchy);
         string box = open == null ? "none" : $"{open.name}:\"{Flat(open.Text.text)}\"";
-        Console.WriteLine($"status level={(level == null ? 0 : level.Number)} player=({p.x:F1}, {p.y:F1}, {p.z:F1}) box={box} input={(InputManager.Instance.InputEnabled ? "on" : "off")} skin={DataManager.Instance.GameData.SelectedSkin}");
+        Console.WriteLine($"status level={(level == null ? 0 : level.Number)} player=({p.x:F1}, {p.y:F1}, {p.z:F1}) box={box} input={(InputManager.Instance?.InputEnabled == true ? "on" : "off")} skin={DataManager.Instance?.GameData.SelectedSkin}");
     }
 
     static string Flat(string text) => text.Replace("\n", "\\n");
