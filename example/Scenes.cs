@@ -196,6 +196,8 @@ public static class Scenes
         Txt("LevelNumber", hud.transform).gameObject.AddComponent<LevelNumberUpdater>();
         var timer = Obj("LevelTimer", hud.transform).AddComponent<TextMesh>();
         timer.gameObject.AddComponent<LevelTimer>().Text = timer;
+        var tutorial = Obj("Tutorial", hud.transform, true).AddComponent<Tutorial>();
+        tutorial.Levels = new[] { Txt("Tutorial1", tutorial.transform, "Swipe or press W A S D to roll the cube to the end").gameObject };
 
         // The skins menu, one entry per skin of each unlock kind.
         var skins = Obj("SkinsManager", r).AddComponent<SkinsManager>();
@@ -348,7 +350,7 @@ public static class Scenes
         return r;
     }
 
-    /// <summary>The part reloaded with every scene load: camera, player, tutorial and levels.</summary>
+    /// <summary>The part reloaded with every scene load: camera, player and levels.</summary>
     static void BuildPlay(Transform managers)
     {
         GameObject cameraObject = Obj("MainCamera");
@@ -374,12 +376,6 @@ public static class Scenes
         references.Camera = camera;
         references.Player = playerComponent;
         references.PlayerMovementController = player;
-
-        // The tutorial hears level loads only while active, so it is rebuilt with each load.
-        GameObject tutorialCanvas = Obj("TutorialCanvas", null, true);
-        tutorialCanvas.AddComponent<Canvas>();
-        var tutorial = Obj("Tutorial", tutorialCanvas.transform, true).AddComponent<Tutorial>();
-        tutorial.Levels = new[] { Txt("Tutorial1", tutorial.transform, "Swipe or press W A S D to roll the cube to the end").gameObject };
 
         var levels = Obj("Levels").AddComponent<Levels>();
         levels.LevelsData = new List<LevelData> { BuildLevel1(levels.transform), BuildLevel2(levels.transform), BuildLevel3(levels.transform) };

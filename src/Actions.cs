@@ -28,9 +28,9 @@ public abstract class Actions
         {
             m_Tweener = value;
             // The kill callback sets the field to null, so a tween that auto-kills on completion
-            // leaves Tweener null afterwards.
+            // leaves Tweener null afterwards; a tween that was replaced leaves its successor.
             if(m_Tweener != null)
-                m_Tweener.OnKill(() => { m_Tweener = null; });
+                m_Tweener.OnKill(() => { if(m_Tweener == value) m_Tweener = null; });
         }
     }
 

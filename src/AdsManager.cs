@@ -53,8 +53,7 @@ public class AdsManager : Singleton<AdsManager>
         try
         {
             m_AdsKeepAliveOrginal = AdsKeepAlive;
-            // Only the Android app ID is used for initialisation.
-            GoogleMobileAds.Api.MobileAds.Initialize(AppIdAndroid);
+            GoogleMobileAds.Api.MobileAds.Initialize(Application.platform == RuntimePlatform.IPhonePlayer ? AppIdIOS : AppIdAndroid);
 
             Banner = new Banner(BannerPlaceIDAndroid, BannerPlaceIdIOS, IsTestAds);
             Video = new UnityVideo(UnityRewardPlaceIDAndroid, UnityRewardPlaceIdIOS, IsTestAds);
@@ -72,7 +71,10 @@ public class AdsManager : Singleton<AdsManager>
 
     void OnApplicationFocus(bool hasFocus)
     {
-        Banner.SetBottomPosition();
+        if (Banner != null)
+        {
+            Banner.SetBottomPosition();
+        }
     }
 
     private void Update()
@@ -129,7 +131,10 @@ public class AdsManager : Singleton<AdsManager>
     #region Ads Control
     public void ShowInterstitial()
     {
-        Interstitial.ShowInterstitial();
+        if (Interstitial != null)
+        {
+            Interstitial.ShowInterstitial();
+        }
         // Showing an ad resets the retry interval so the next reload is checked soon.
         AdsKeepAlive = m_AdsKeepAliveOrginal;
     }
@@ -141,7 +146,10 @@ public class AdsManager : Singleton<AdsManager>
 
     public void ShowRewardVideo(System.Action<string> i_Callback)
     {
-        Video.ShowReward(i_Callback);
+        if (Video != null)
+        {
+            Video.ShowReward(i_Callback);
+        }
         AdsKeepAlive = m_AdsKeepAliveOrginal;
     }
 

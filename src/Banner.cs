@@ -29,7 +29,7 @@ public class Banner
     {
         m_PlaceIdAndroid = i_TestAds == false ? i_PlaceIDAndroid : m_DebugAdUnityAndroid;
         m_PlaceIdIOS = i_TestAds == false ? i_PlaceIDIos : m_DebugAdUnityIOS;
-        m_AdUnityId = m_PlaceIdAndroid;
+        m_AdUnityId = Application.platform == RuntimePlatform.IPhonePlayer ? m_PlaceIdIOS : m_PlaceIdAndroid;
         m_Banner = new BannerView(m_AdUnityId, AdSize.SmartBanner, AdPosition.Bottom);
         m_Banner.OnAdLoaded += new EventHandler<EventArgs>(HandleOnAdLoaded);
         m_Banner.OnAdFailedToLoad += new EventHandler<AdFailedToLoadEventArgs>(HandleOnAdFailedToLoad);

@@ -249,7 +249,7 @@ public class GameManager : Singleton<GameManager>
         yield return new WaitForFixedUpdate();
         DOTween.KillAll();
         var fadeSequence = DOTween.Sequence();
-        ImageFade.color.SetAlpha(0);
+        ImageFade.color = ImageFade.color.SetAlpha(0);
         fadeSequence
             .AppendCallback(() => { CanvasFade.gameObject.SetActive(true); })
             .Append(ImageFade.DOFade(1, FadeInDurationBetweenLevels))
@@ -267,7 +267,7 @@ public class GameManager : Singleton<GameManager>
     {
         SceneManager.sceneLoaded -= UnFade;
 
-        ImageFade.color.SetAlpha(1);
+        ImageFade.color = ImageFade.color.SetAlpha(1);
         Sequence fadeSequence = DOTween.Sequence();
         fadeSequence
             .Append(ImageFade.DOFade(0, FadeOutDurationBetweenLevels))

@@ -107,10 +107,11 @@ public class InteractionManager : Singleton<InteractionManager>
                     Skin skin = skinsLocked.Randomize();
                     showSkinUnlockMsgBox(skin);
                 }
-                else
+                else if (m_CurrentGameLevelData.Attempts != 0)
                 {
-                    // The cooldown counts down once per eligible load. With a cooldown of 4,
-                    // roughly four such loads pass before the next offer.
+                    // The cooldown counts down once per eligible load; a first attempt's check has
+                    // already counted it. With a cooldown of 4, four such loads pass before the
+                    // next offer.
                     m_UnlockSkinSceneCoolDownCounter--;
                 }
             }

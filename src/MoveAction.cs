@@ -67,7 +67,7 @@ public class MoveAction : Actions
                 {
                     (Tweener as Sequence).Join(t.Tween());
                 }
-                else if(TweenOutOfSequence == null)
+                else if(TweenOutOfSequence == null || RecreateTweens)
                 {
                     TweenOutOfSequence = t.Tween();
                 }

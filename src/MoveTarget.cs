@@ -120,6 +120,13 @@ public class MoveTarget : ITween
         //set
         if(Target != null)
         {
+            // The previous tween is never auto-killed, so it is killed here before the new one
+            // takes over the transform.
+            if(MoveTween != null)
+            {
+                MoveTween.Kill();
+            }
+
             //position
             if(Destination.DestinationType == DestinationType.Position)
             {

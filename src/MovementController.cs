@@ -375,11 +375,9 @@ public class MovementController : MonoBehaviour
             {
                 Debug.LogError($"Ground Found: {TargetBricks[0].name}");
             }
-            // The lists are swapped by reference, not copied. After this PreviousBricks and the
-            // old CurrentBricks are the same list, and CurrentBricks and TargetBricks are the same
-            // list until the next FindGround clears it.
-            PreviousBricks = CurrentBricks;
-            CurrentBricks = TargetBricks;
+            // Copied, so the next FindGround, which clears TargetBricks, keeps both lists.
+            PreviousBricks = new List<Brick>(CurrentBricks);
+            CurrentBricks = new List<Brick>(TargetBricks);
             for (int i = 0; i < CurrentBricks.Count; i++)
             {
                 CurrentBricks[i].ActionsManager.InteractEnter(this);

@@ -48,6 +48,8 @@ public class MyTween : MonoBehaviour
     /// <param name="i_Callback">The callback to call when finished.</param>
     public void Hide(TweenCallback i_Callback = null)
     {
+        // A show still pending or running is killed so the two do not slide the same axis.
+        transform.DOKill();
         transform.DOLocalMoveX(m_TweenOffsetScreenLocalPositionX, Duration).SetEase(Ease).OnComplete(i_Callback).SetUpdate(false);
     }
 }

@@ -73,11 +73,11 @@ public class RotateAction : Actions, ITween
         {
             m_RotateTransform = RotateModelOnly ? Brick.MeshRenderer.transform : Brick.transform;
             var rotationVector = AutoRotate ? m_DirectionsVectorRotationDictionary[i_RotateDirection] : RotateVector;
-            // Any non-zero euler angle counts as already flipped, and the turn is then negated so
-            // the brick flips back instead of turning further.
-            var isReverse = m_RotateTransform.rotation.eulerAngles.sqrMagnitude > 0.1f;
+            // An upside-down brick counts as already flipped, and the turn is then negated so the
+            // brick flips back instead of turning further; its other angles, such as a yaw, stay.
+            var isReverse = Vector3.Dot(m_RotateTransform.up, Vector3.down) > 0f;
             var direction = ((isReverse && IgnoreDirection == false) ? new Vector3(-1, -1, -1) : new Vector3(1, 1, 1));
-            var playRotate = Vector3.Scale(m_RotateTransform.eulerAngles + rotationVector, direction);
+            var playRotate = m_RotateTransform.eulerAngles + Vector3.Scale(rotationVector, direction);
             Tweener = m_RotateTransform.DOLocalRotate(playRotate, i_Duration).SetEase(Ease).SetAutoKill(i_AutoKill).OnComplete(OnRotationComplete).Pause();
         }
         Tweener.PlayForward();

@@ -157,7 +157,7 @@ public class RotateAroundPivot : MonoBehaviour
             var angleStep = (angle / i_Duration) * Time.fixedDeltaTime;
             Quaternion q = Quaternion.AngleAxis(angleStep, axis);
             rb.MovePosition(q * (rb.transform.position - origin) + origin);
-            rb.MoveRotation(rb.transform.rotation * q);
+            rb.MoveRotation(q * rb.transform.rotation);
             yield return new WaitForFixedUpdate();
             elapsed += Time.fixedDeltaTime;
         }

@@ -154,9 +154,9 @@ public class SkinsManager : Singleton<SkinsManager>
             }
         }
 
-        // Example: the sibling index is 3 of 8 children, so the position is 0.375. The position
-        // never reaches 1. A null selectedSkin throws here.
-        float scrollPos = (float)selectedSkin.transform.GetSiblingIndex() / SkinSelectionContainer.transform.childCount;
+        // Example: the sibling index is 3 of 8 children, so the position is 3 / 7; the last child
+        // gives 1. A null selectedSkin throws here.
+        float scrollPos = (float)selectedSkin.transform.GetSiblingIndex() / Mathf.Max(1, SkinSelectionContainer.transform.childCount - 1);
 
         // The panel is activated before the scroll position is set so the ScrollRect applies it to
         // an active layout.

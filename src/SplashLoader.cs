@@ -33,13 +33,15 @@ public class SplashLoader : MonoBehaviour
         {
             // Unity reports progress of 0.9 once loading is done and only activation remains. The
             // loader's listener is turned off here so the two scenes do not both have one.
-            if (m_AsyncOperation.progress == .9f)
+            if (m_AsyncOperation.progress >= .9f)
             {
                 CurrentAudioListener.enabled = false;
             }
 
             yield return null;
         }
+        // A load that finished without showing 0.9 still leaves one listener.
+        CurrentAudioListener.enabled = false;
     }
 
     private void Update()

@@ -5,12 +5,14 @@ public class Tutorial : MonoBehaviour {
 
     public GameObject[] Levels;
 
-    private void OnEnable()
+    // Subscribed for the object's whole life, since it deactivates itself on levels without a
+    // tutorial and must still hear the later loads.
+    private void Awake()
     {
         LevelManager.OnLevelLoaded += OnLevelLoaded;
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         LevelManager.OnLevelLoaded -= OnLevelLoaded;
     }

@@ -31,7 +31,7 @@ public class UnityVideo
     {
         m_PlaceIdAndroid = i_TestAds == false ? i_PlaceIDAndroid : m_DebugAdUnityAndroid;
         m_PlaceIdIOS = i_TestAds == false ? i_PlaceIDIos : m_DebugAdUnityIOS;
-        m_GameId = m_PlaceIdAndroid;
+        m_GameId = Application.platform == RuntimePlatform.IPhonePlayer ? m_PlaceIdIOS : m_PlaceIdAndroid;
         Advertisement.Initialize(m_GameId);
     }
     #endregion
@@ -95,7 +95,7 @@ public class UnityVideo
     public bool IsLoaded()
     {
         bool result = false;
-        result = Advertisement.IsReady();
+        result = Advertisement.IsReady(m_PlacementId);
         return result;
     }
     #endregion

@@ -32,7 +32,7 @@ public class Video
     {
         m_PlaceIdAndroid = i_TestAds == false ? i_PlaceIDAndroid : m_DebugAdUnityAndroid;
         m_PlaceIdIOS = i_TestAds == false ? i_PlaceIDIos : m_DebugAdUnityIOS;
-        m_AdUnityId = m_PlaceIdAndroid;
+        m_AdUnityId = Application.platform == RuntimePlatform.IPhonePlayer ? m_PlaceIdIOS : m_PlaceIdAndroid;
         m_RewardVideo = RewardBasedVideoAd.Instance;
         m_RewardVideo.OnAdLoaded += new EventHandler<EventArgs>(HandleRewardBasedVideoLoaded);
         m_RewardVideo.OnAdFailedToLoad += new EventHandler<AdFailedToLoadEventArgs>(HandleRewardBasedVideoFailedToLoad);

@@ -1,5 +1,8 @@
 using System.Linq;
+using DG.Tweening;
+using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>Jobs B2 to B12: what the bricks of levels 2 and 3 do as the cube lands and leaves.</summary>
 public class BrickTests
@@ -40,6 +43,43 @@ public class BrickTests
         Assert.StartsWith("show L2_Lift active=True pos=(2.00, 1.00, -1.00)", lifts[1]);
     }
 
+    /// <summary>A brick of the test's own, outside the example's levels, awake and started.</summary>
+    static Brick OwnBrick(string name, Vector3 euler, System.Action<Brick> setup = null)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.eulerAngles = euler;
+        Brick brick = go.AddComponent<Brick>();
+        brick.ActionsManager = go.GetComponent<ActionsManager>();
+        setup?.Invoke(brick);
+        go.SetActive(true);
+        EngineHost.RunFrame();
+        return brick;
+    }
+
+    [Fact]
+    public void RecreatedMoveActionStepsARelativeTargetOutOfSequenceEachTime()
+    {
+        Brick wall = OwnBrick("OwnWall", Vector3.zero);
+        var destination = new Destination(new Vector3(0, -1, 0), new Vector3(0, 1, 0)) { IsRelative = true };
+        Brick lever = OwnBrick("OwnLever", Vector3.zero, b =>
+        {
+            b.ActionsManager.MoveAction.Enabled = true;
+            b.ActionsManager.MoveAction.RecreateTweens = true;
+            b.ActionsManager.MoveAction.Add(wall, destination, 0.5f, false);
+        });
+        MoveAction move = lever.ActionsManager.MoveAction;
+        move.InteractEnter(null, lever);
+        EngineHost.RunSeconds(0.6f);
+        Tween first = move.TweenOutOfSequence;
+        move.InteractEnter(null, lever);
+        EngineHost.RunSeconds(0.6f);
+        Assert.Equal(-2f, wall.transform.position.y, 3);
+        Assert.False(first.IsActive());
+        Object.DestroyImmediate(wall.gameObject);
+        Object.DestroyImmediate(lever.gameObject);
+    }
+
     [Fact]
     public void GamePlayChangerMakesTheCubeSlide()
     {
@@ -67,6 +107,22 @@ public class BrickTests
         Assert.DoesNotContain("pos=(3.00, 12.00, -6.00)", output.First(l => l.StartsWith("show MainCamera ")));
         Assert.Contains("player=(7.0, 1.0, 0.0)", output.Statuses()[0]);
         Assert.StartsWith("show MainCamera active=True pos=(3.00, 12.00, -6.00)", output.Shown("MainCamera"));
+    }
+
+    [Fact]
+    public void RotateActionFlipsAYawedBrickAndBackKeepingItsYaw()
+    {
+        Brick brick = OwnBrick("OwnYawed", new Vector3(0, 90, 0));
+        brick.ActionsManager.Rotate.Duration = 0.5f;
+        brick.ActionsManager.Rotate.Tween(Enums.eDirection.Left);
+        EngineHost.RunSeconds(0.6f);
+        Assert.Equal(1f, (brick.transform.rotation * Vector3.forward).x, 3);
+        Assert.Equal(-1f, brick.transform.up.y, 3);
+        brick.ActionsManager.Rotate.Tween(Enums.eDirection.Left);
+        EngineHost.RunSeconds(0.6f);
+        Assert.Equal(1f, (brick.transform.rotation * Vector3.forward).x, 3);
+        Assert.Equal(1f, brick.transform.up.y, 3);
+        Object.DestroyImmediate(brick.gameObject);
     }
 
     static readonly string[] ToLanding = { "key D", "wait 0.5", "key D", "wait 0.5", "key D", "wait 0.5", "key D", "wait 0.5", "key D", "wait 2" };

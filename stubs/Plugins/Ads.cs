@@ -134,13 +134,13 @@ namespace UnityEngine.Advertisements
         /// <summary>The first video is ready on the next frame.</summary>
         public static void Initialize(string gameId) => Engine.NextFrame(() => s_Ready = true);
 
-        /// <summary>No video is ready while the device has no network.</summary>
-        public static bool IsReady() => s_Ready && EngineHost.NetworkOn;
+        /// <summary>No video is ready while the device has no network; every placement shares one fill.</summary>
+        public static bool IsReady(string placementId) => s_Ready && EngineHost.NetworkOn;
 
         /// <summary>The video plays to its end; the next one is ready a second later.</summary>
         public static void Show(string placementId, ShowOptions options)
         {
-            if (!IsReady())
+            if (!IsReady(placementId))
             {
                 options?.resultCallback?.Invoke(ShowResult.Failed);
                 return;

@@ -169,6 +169,7 @@ namespace UnityEngine
         public static float Round(float f) => (float)Math.Round(f);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
+        public static int Max(int a, int b) => Math.Max(a, b);
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
     }
