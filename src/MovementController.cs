@@ -126,11 +126,11 @@ public class MovementController : MonoBehaviour
     /// None means no move is buffered. Only one buffered move is held at a time.
     /// </summary>
     public Enums.eDirection m_PendingMove = Enums.eDirection.None;
-    Vector3 start;
+    Vector3 m_MoveStartPosition;
     public float offsetFix1 = 2f;
     public float offsetFix2 = 0.21f;
-    float size1 = 0.2f;
-    float size2 = 0.3f;
+    float m_CastThinExtent = 0.2f;
+    float m_CastWideExtent = 0.3f;
 
     #region DirectionalMotionVectors
 
@@ -345,7 +345,7 @@ public class MovementController : MonoBehaviour
     {
         // Recorded for the platform-collision test, which measures how far the cube has moved
         // during this move.
-        start = this.transform.position;
+        m_MoveStartPosition = this.transform.position;
         IsMovementAllowed = false;
         // Leaves the current tiles before moving. The matching InteractEnter runs on the new tiles
         // after landing.
@@ -430,7 +430,7 @@ public class MovementController : MonoBehaviour
         {
 
             RaycastHit groundHit;
-            bool foundHit = Physics.BoxCast(CenterPosition, new Vector3(size2, size1, size2), Vector3.down, out groundHit, Quaternion.identity, rayDistance, LayerMask.GetMask(sr_GroundCollisionLayers));
+            bool foundHit = Physics.BoxCast(CenterPosition, new Vector3(m_CastWideExtent, m_CastThinExtent, m_CastWideExtent), Vector3.down, out groundHit, Quaternion.identity, rayDistance, LayerMask.GetMask(sr_GroundCollisionLayers));
             if (!foundHit)
             {
                 RigidBody.mass += 250;
@@ -441,7 +441,7 @@ public class MovementController : MonoBehaviour
         RigidBody.mass = orginalMass;
         // BoxCastAll collects every tile under the cube, since it can rest on more than one. The
         // hash set drops duplicates when several colliders belong to one Brick.
-        RaycastHit[] hit = Physics.BoxCastAll(CenterPosition, new Vector3(size2, size1, size2), Vector3.down, Quaternion.identity, rayDistance, LayerMask.GetMask(sr_GroundCollisionLayers));
+        RaycastHit[] hit = Physics.BoxCastAll(CenterPosition, new Vector3(m_CastWideExtent, m_CastThinExtent, m_CastWideExtent), Vector3.down, Quaternion.identity, rayDistance, LayerMask.GetMask(sr_GroundCollisionLayers));
 
         TargetBricks.Clear();
         TargetBricksHash.Clear();
@@ -475,8 +475,6 @@ public class MovementController : MonoBehaviour
                 // Destination is 1 + ExtraSteps tiles, so ExtraSteps = 2 moves three tiles. The
                 // Rotate case ignores this and always rolls one tile.
                 Vector3 l_DestinationPoint = i_Transform.localPosition + m_DirectionsVectorDictionary[i_CubeDirection] + i_ExtraSteps * m_DirectionsVectorDictionary[i_CubeDirection];
-                float l_DegreeValue = m_DirectionsAngleDictionary[i_CubeDirection];
-                Vector3 l_DegreeVector = m_DirectionsAxisDictionary[i_CubeDirection];
                 Vector2 l_MovementVectorScreen = m_DirectionsVectorDictionaryVec2[i_CubeDirection];
                 CurrentDirection = i_CubeDirection;
 
@@ -487,11 +485,11 @@ public class MovementController : MonoBehaviour
                         break;
                     case Enums.eMovementType.Rotate:
                         // World step of one tile on the XZ plane; screen Y maps to world Z.
-                        Vector3 one = new Vector3(l_MovementVectorScreen.x, 0, l_MovementVectorScreen.y);
+                        Vector3 l_StepVector = new Vector3(l_MovementVectorScreen.x, 0, l_MovementVectorScreen.y);
                         // Rotation is derived from the screen vector: up (0,1) gives (90,0,0) and
                         // right (1,0) gives (0,0,-90). This matches
                         // m_DirectionsVectorRotationDictionary for the four base directions.
-                        Vector3 two = new Vector3(l_MovementVectorScreen.y * 90, 0, -l_MovementVectorScreen.x * 90);
+                        Vector3 l_RollAngles = new Vector3(l_MovementVectorScreen.y * 90, 0, -l_MovementVectorScreen.x * 90);
                         if (transform.parent == OrignalParent)
                         {
                             m_EnabledRotationRigid = true;
@@ -500,8 +498,8 @@ public class MovementController : MonoBehaviour
                             // of one tile, both on the fixed update. Only the rotate tween carries
                             // the start and finish callbacks, so both must keep the same duration
                             // or the finish fires before the slide ends.
-                            RigidBody.DORotate(two, i_Duration, RotateMode.WorldAxisAdd).SetUpdate(UpdateType.Fixed).SetEase(Ease).OnStart(OnMovementStart).onComplete += OnMovementFinish;
-                            RigidBody.DOMove(RigidBody.transform.position + one, i_Duration).SetEase(Ease).SetUpdate(UpdateType.Fixed);
+                            RigidBody.DORotate(l_RollAngles, i_Duration, RotateMode.WorldAxisAdd).SetUpdate(UpdateType.Fixed).SetEase(Ease).OnStart(OnMovementStart).onComplete += OnMovementFinish;
+                            RigidBody.DOMove(RigidBody.transform.position + l_StepVector, i_Duration).SetEase(Ease).SetUpdate(UpdateType.Fixed);
                         }
                         else
                         {
@@ -509,11 +507,11 @@ public class MovementController : MonoBehaviour
                             // Off the original parent the cube rotates in place and this OnUpdate
                             // recomputes local Y from the current X/Z tilt, so it rises while
                             // tipping over an edge and settles back at each 90 degrees.
-                            transform.DOLocalRotate(two, i_Duration, RotateMode.WorldAxisAdd).SetUpdate(UpdateType.Late).SetEase(Ease).OnStart(OnMovementStart).OnUpdate(() =>
+                            transform.DOLocalRotate(l_RollAngles, i_Duration, RotateMode.WorldAxisAdd).SetUpdate(UpdateType.Late).SetEase(Ease).OnStart(OnMovementStart).OnUpdate(() =>
                            {
-                               transform.localPosition = new Vector3(transform.localPosition.x, m_YOffset + (Mathf.Sin((float)(Mathf.PI / 180) * AngleTo90Range(transform.localEulerAngles.z) * offsetFix1) + Mathf.Sin((float)(Mathf.PI / 180) * AngleTo90Range(transform.localEulerAngles.x) * offsetFix1)) * offsetFix2, transform.localPosition.z);
+                               transform.localPosition = new Vector3(transform.localPosition.x, m_YOffset + (Mathf.Sin(Mathf.Deg2Rad * AngleTo90Range(transform.localEulerAngles.z) * offsetFix1) + Mathf.Sin(Mathf.Deg2Rad * AngleTo90Range(transform.localEulerAngles.x) * offsetFix1)) * offsetFix2, transform.localPosition.z);
                            }).onComplete += OnMovementFinish;
-                            transform.DOLocalMove(transform.localPosition + one, i_Duration).SetEase(Ease).SetUpdate(UpdateType.Late);
+                            transform.DOLocalMove(transform.localPosition + l_StepVector, i_Duration).SetEase(Ease).SetUpdate(UpdateType.Late);
                         }
                         break;
                     case Enums.eMovementType.Jump:
@@ -551,7 +549,7 @@ public class MovementController : MonoBehaviour
             // while a free roll is running. The sum of sines is 0 at 0 and 90 degrees and peaks
             // halfway: with offsetFix1 = 2 and offsetFix2 = 0.21 a 45 degree tilt gives sin(90) *
             // 0.21 = 0.21 above m_YOffset.
-            RigidBody.MovePosition(new Vector3(RigidBody.position.x, m_YOffset + (Mathf.Sin((float)(Mathf.PI / 180) * AngleTo90Range(RigidBody.rotation.eulerAngles.z) * offsetFix1) + Mathf.Sin((float)(Mathf.PI / 180) * AngleTo90Range(RigidBody.rotation.eulerAngles.x) * offsetFix1)) * offsetFix2, RigidBody.position.z));
+            RigidBody.MovePosition(new Vector3(RigidBody.position.x, m_YOffset + (Mathf.Sin(Mathf.Deg2Rad * AngleTo90Range(RigidBody.rotation.eulerAngles.z) * offsetFix1) + Mathf.Sin(Mathf.Deg2Rad * AngleTo90Range(RigidBody.rotation.eulerAngles.x) * offsetFix1)) * offsetFix2, RigidBody.position.z));
         }
         if (Input.GetKeyDown(KeyCode.J) && RePositionOnFinish)
         {
@@ -629,28 +627,27 @@ public class MovementController : MonoBehaviour
     {
         bool l_MovementForbidden = false;
         RaycastHit l_Hit = new RaycastHit();
-        Vector3 l_Center = CenterPosition;
         switch (i_CubeDirection)
         {
             case Enums.eDirection.Left:
-                // Each cast uses a box thin along the move axis, reaching half a tile plus size1
+                // Each cast uses a box thin along the move axis, reaching half a tile plus m_CastThinExtent
                 // plus 0.1, so only a neighbour in the next tile blocks. Designer-set forbidden
                 // directions are ORed in even without a hit.
-                l_MovementForbidden = Physics.BoxCast(CenterPosition,new Vector3(size1, size2, size2), Vector3.left, out l_Hit, Quaternion.identity, 0.5f + size1 + 0.1f, LayerMask.GetMask(sr_CollisionLayers));
+                l_MovementForbidden = Physics.BoxCast(CenterPosition,new Vector3(m_CastThinExtent, m_CastWideExtent, m_CastWideExtent), Vector3.left, out l_Hit, Quaternion.identity, 0.5f + m_CastThinExtent + 0.1f, LayerMask.GetMask(sr_CollisionLayers));
                 l_MovementForbidden |= i_ForbiddenDirections.Left;
                 break;
             case Enums.eDirection.Forward:
             case Enums.eDirection.Up:
-                l_MovementForbidden = Physics.BoxCast(CenterPosition, new Vector3(size2, size2, size1), Vector3.forward, out l_Hit, Quaternion.identity, 0.5f + size1 + 0.1f, LayerMask.GetMask(sr_CollisionLayers));
+                l_MovementForbidden = Physics.BoxCast(CenterPosition, new Vector3(m_CastWideExtent, m_CastWideExtent, m_CastThinExtent), Vector3.forward, out l_Hit, Quaternion.identity, 0.5f + m_CastThinExtent + 0.1f, LayerMask.GetMask(sr_CollisionLayers));
                 l_MovementForbidden |= i_ForbiddenDirections.Up;
                 break;
             case Enums.eDirection.Right:
-                l_MovementForbidden = Physics.BoxCast(CenterPosition, new Vector3(size1, size2, size2), Vector3.right, out l_Hit, Quaternion.identity, 0.5f + size1 + 0.1f, LayerMask.GetMask(sr_CollisionLayers));
+                l_MovementForbidden = Physics.BoxCast(CenterPosition, new Vector3(m_CastThinExtent, m_CastWideExtent, m_CastWideExtent), Vector3.right, out l_Hit, Quaternion.identity, 0.5f + m_CastThinExtent + 0.1f, LayerMask.GetMask(sr_CollisionLayers));
                 l_MovementForbidden |= i_ForbiddenDirections.Right;
                 break;
             case Enums.eDirection.Back:
             case Enums.eDirection.Down:
-                l_MovementForbidden = Physics.BoxCast(CenterPosition, new Vector3(size2, size2, size1), Vector3.back, out l_Hit, Quaternion.identity,  0.5f + size1 + 0.1f, LayerMask.GetMask(sr_CollisionLayers));
+                l_MovementForbidden = Physics.BoxCast(CenterPosition, new Vector3(m_CastWideExtent, m_CastWideExtent, m_CastThinExtent), Vector3.back, out l_Hit, Quaternion.identity,  0.5f + m_CastThinExtent + 0.1f, LayerMask.GetMask(sr_CollisionLayers));
                 l_MovementForbidden |= i_ForbiddenDirections.Down;
                 break;
             default:
@@ -733,10 +730,10 @@ public class MovementController : MonoBehaviour
             {
                 explodeFromContactWithMovingPlatform = brick.ActionsManager.MovePlatformAction.ExplodeOnContact;
             }
-            // start is set in OnMovementStart, so this is the distance moved since the current
+            // m_MoveStartPosition is set in OnMovementStart, so this is the distance moved since the current
             // move began. A sqrMagnitude above 5 (over about 2.24 units) with no ground within 1.5
             // below means a platform carried the cube off its tile.
-            Vector3 differenceInDuringSingleMovePos = transform.position - start;
+            Vector3 differenceInDuringSingleMovePos = transform.position - m_MoveStartPosition;
             // The cube explodes if the platform says to, if it is hit fast (speed over about
             // 2.24), or if it was dragged off with nothing beneath it.
             if (explodeFromContactWithMovingPlatform 
