@@ -9,5 +9,5 @@ public abstract class Trigger : MonoBehaviour
     public Action OnTargetDeactivate;
     public Action OnTargetActivate;
     public abstract void Execute();
-    public abstract void Execute1(Action i_OnActivatedCallback, Action i_OnDeactivatedCallback);
+    public abstract void Execute(Action i_OnActivatedCallback, Action i_OnDeactivatedCallback);
 }

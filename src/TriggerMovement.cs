@@ -17,7 +17,7 @@ public class TriggerMovement : Trigger
     /// <summary>
     /// Stores the callbacks before moving, so they fire when this move completes.
     /// </summary>
-    public override void Execute1(System.Action i_OnActivatedCallback, System.Action i_OnDeactivatedCallback)
+    public override void Execute(System.Action i_OnActivatedCallback, System.Action i_OnDeactivatedCallback)
     {
         OnTargetActivate = i_OnActivatedCallback;
         OnTargetDeactivate = i_OnDeactivatedCallback;

@@ -241,7 +241,7 @@ public class SceneBehaviourTests : IDisposable
         Assert.True(gate.IsActivated);
         Assert.Equal(3f, go.transform.position.y, 3);
         bool deactivated = false;
-        gate.Execute1(null, () => deactivated = true);
+        gate.Execute(null, () => deactivated = true);
         Run(0.6f);
         Assert.True(deactivated);
         Assert.False(gate.IsActivated);
