@@ -263,7 +263,7 @@ public class GameManager : Singleton<GameManager>
     /// Fades the overlay back to transparent after the new scene loads, then hides the fade canvas
     /// so it stops covering the UI.
     /// </summary>
-    private void UnFade(Scene i_Scnee, LoadSceneMode i_LoadMode)
+    private void UnFade(Scene i_Scene, LoadSceneMode i_LoadMode)
     {
         SceneManager.sceneLoaded -= UnFade;
 

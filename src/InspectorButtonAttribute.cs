@@ -11,9 +11,9 @@ public class InspectorButtonAttribute : PropertyAttribute {
     /// Stores the method name and a type for an inspector drawer to call; the width defaults to
     /// kDefaultButtonWidth until set.
     /// </summary>
-    public InspectorButtonAttribute(string MethodName, System.Type xx) {
+    public InspectorButtonAttribute(string MethodName, System.Type type) {
         this.MethodName = MethodName;
-        this.type = xx;
+        this.type = type;
 
     }
 

@@ -26,10 +26,10 @@ public class MoveAction : Actions
 
     }
 
-    public void Add(Brick i_Target, Destination i_Destination, float i_Duartion = 1.0f, bool i_IsSequence = true, bool i_TwinImeddiately = false, Ease i_Ease = Ease.OutQuad)
+    public void Add(Brick i_Target, Destination i_Destination, float i_Duration = 1.0f, bool i_IsSequence = true, bool i_TweenImmediately = false, Ease i_Ease = Ease.OutQuad)
     {
         // New targets go first in the list. They are only used when the sequence is next rebuilt.
-        MoveTargets.Insert(0, new MoveTarget(i_Target, i_Destination, i_Duartion, i_IsSequence, i_TwinImeddiately, i_Ease, false));
+        MoveTargets.Insert(0, new MoveTarget(i_Target, i_Destination, i_Duration, i_IsSequence, i_TweenImmediately, i_Ease, false));
     }
 
     #region states
@@ -47,7 +47,7 @@ public class MoveAction : Actions
     protected override void OnInteract(MovementController i_MovementController)
     {
         // Auto-kill clears Tweener when it completes, which lets the next interaction rebuild it.
-        bool m_autoKill = RunOnce || RecreateTweens;
+        bool autoKill = RunOnce || RecreateTweens;
         
         // Built once and replayed afterwards, unless RecreateTweens asks for a rebuild after the
         // previous run has stopped.
@@ -58,7 +58,7 @@ public class MoveAction : Actions
 
             Tweener = DOTween.Sequence().
                            SetTarget(Brick.transform).
-                           SetAutoKill(m_autoKill).
+                           SetAutoKill(autoKill).
                            Pause();
 
             foreach(MoveTarget t in MoveTargets)

@@ -73,11 +73,11 @@ public class MoveTarget : ITween
         Initialize();
     }
 
-    public MoveTarget(Brick i_Target, Destination i_Destination, float i_Duartion = 1.0f, bool i_IsSequence = true, bool i_TweenImmediately = false, Ease i_Ease = Ease.OutQuad, bool i_FreezePlayerRotation = false)
+    public MoveTarget(Brick i_Target, Destination i_Destination, float i_Duration = 1.0f, bool i_IsSequence = true, bool i_TweenImmediately = false, Ease i_Ease = Ease.OutQuad, bool i_FreezePlayerRotation = false)
     {
         Target = i_Target;
         Destination = i_Destination;
-        Duration = i_Duartion;
+        Duration = i_Duration;
         Ease = i_Ease;
         IsSequence = i_IsSequence;
         m_TweenImmediately = i_TweenImmediately;

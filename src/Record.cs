@@ -92,11 +92,11 @@ public struct RecordObject
     public Vector3 Position;
     public Quaternion Rotation;
     public Vector3 Scale;
-    public RecordObject(Transform t, Vector3 x, Quaternion y, Vector3 z)
+    public RecordObject(Transform i_Transform, Vector3 i_Position, Quaternion i_Rotation, Vector3 i_Scale)
     {
-        Transform = t;
-        Position = x;
-        Rotation = y;
-        Scale = z;
+        Transform = i_Transform;
+        Position = i_Position;
+        Rotation = i_Rotation;
+        Scale = i_Scale;
     }
 }

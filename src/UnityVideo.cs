@@ -94,9 +94,7 @@ public class UnityVideo
     #region Public Methods   
     public bool IsLoaded()
     {
-        bool result = false;
-        result = Advertisement.IsReady(m_PlacementId);
-        return result;
+        return Advertisement.IsReady(m_PlacementId);
     }
     #endregion
 }
