@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Jobs B2 to B12: what the bricks of levels 2 and 3 do as the cube lands and leaves.</summary>
+/// <summary>What the bricks of levels 2 and 3 do as the cube lands and leaves.</summary>
 public class BrickTests
 {
     static string[] From(string uniqueId, string[] commands)

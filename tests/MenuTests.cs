@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>Jobs C1 to C6: skins, prompts, message boxes, settings and sound, HUD, debug.</summary>
+/// <summary>Skins, prompts, message boxes, settings and sound, HUD, debug.</summary>
 public class MenuTests
 {
     [Fact]

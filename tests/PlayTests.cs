@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>Jobs A2, B1, B13, B14 and B15, played from the example.</summary>
+/// <summary>Saving, moving, finishing and failing levels, interstitials and locked levels, played from the example.</summary>
 public class PlayTests
 {
     const string Start = "status level=1 player=(0.0, 1.0, 0.0) box=none input=on skin=Default";

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Job E1 and A1's loaders: each behaviour in a small scene of the test's own.</summary>
+/// <summary>Single behaviours and the loaders, each in a small scene of the test's own.</summary>
 public class SceneBehaviourTests : IDisposable
 {
     readonly List<GameObject> m_Roots = new List<GameObject>();

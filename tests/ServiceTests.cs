@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Jobs D1 to D4: ads, purchase, social, analytics and links, through the service stand-ins.</summary>
+/// <summary>Ads, purchase, social, analytics and links, through the service stand-ins.</summary>
 public class ServiceTests
 {
     [Fact]

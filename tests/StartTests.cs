@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Jobs A1 and A3: the game starts from the Loader and shows level 1.</summary>
+/// <summary>The game starts from the Loader and shows level 1.</summary>
 public class StartTests
 {
     [Fact]
