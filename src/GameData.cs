@@ -194,8 +194,8 @@ public class GameData
 		}
 
 		// Drops saved entries whose UniqueID is no longer in the level list.
-		List<string> uniqueListIDs = allLevels.Select<LevelData, string>((LevelData levelData) => levelData.UniqueID).ToList();
-		LevelsDataDic = LevelsDataDic.Where((KeyValuePair<string, GameLevelData> gameLevelDataKvPair) => uniqueListIDs.Contains(gameLevelDataKvPair.Key)).ToDictionary((KeyValuePair<string, GameLevelData> dicItem) => dicItem.Key, (KeyValuePair<string, GameLevelData> dicItem) => dicItem.Value);
+		List<string> uniqueListIDs = allLevels.Select(levelData => levelData.UniqueID).ToList();
+		LevelsDataDic = LevelsDataDic.Where(gameLevelDataKvPair => uniqueListIDs.Contains(gameLevelDataKvPair.Key)).ToDictionary(dicItem => dicItem.Key, dicItem => dicItem.Value);
 	}
 
 	public bool IsLevelUnlocked(string i_UniqueLevelID)
