@@ -23,7 +23,7 @@ public class Destination
     /// AxisBool holds per-axis values in a Vector3; the meaning of each component depends on the
     /// code that reads it.
     /// </summary>
-    public Destination(Vector3 i_DestinationPosition, Vector3 i_AxisBool, DestinationType i_DestinationType = global::DestinationType.Position)
+    public Destination(Vector3 i_DestinationPosition, Vector3 i_AxisBool, DestinationType i_DestinationType = DestinationType.Position)
     {
         this.Position = i_DestinationPosition;
         this.AxisBool = i_AxisBool;
