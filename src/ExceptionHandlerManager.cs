@@ -44,8 +44,8 @@ public class ExceptionHandlerManager : Singleton<ExceptionHandlerManager>
 				bricks += string.Format("Brick: {0}", brick.name);
 			}
 			string direction = movementController.CurrentDirection.ToString();
-			int currentScore = Singleton<DataManager>.Instance.GameData.TotalSessionAttempts;
-			m_Output = string.Format("LevelID: {0}, Bricks: {1}, Direction: {2}, TotalSessionAttempts: {3}, ErrorLog: {4}", levelID, bricks, direction, currentScore, i_LogString);
+			int totalSessionAttempts = Singleton<DataManager>.Instance.GameData.TotalSessionAttempts;
+			m_Output = string.Format("LevelID: {0}, Bricks: {1}, Direction: {2}, TotalSessionAttempts: {3}, ErrorLog: {4}", levelID, bricks, direction, totalSessionAttempts, i_LogString);
 			m_Stack = i_StackTrace;
 			Log += string.Format("Type: {0}\n Output: {1}\n Stack: {2}\n", i_Type, m_Output, m_Stack);
 			Singleton<GameManager>.Instance.LogEvent("Exception", m_Output, m_Stack);

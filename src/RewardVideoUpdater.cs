@@ -20,8 +20,8 @@ public class RewardVideoUpdater : MonoBehaviour
     private void Start()
     {
         // Hidden once no videos are left or the skin is unlocked.
-        var isAllready = m_Skin.SkinData.Videos > 0;
-        var isActive = isAllready && m_Skin.SkinData.IsLocked;
+        var isRewardable = m_Skin.SkinData.Videos > 0;
+        var isActive = isRewardable && m_Skin.SkinData.IsLocked;
         gameObject.SetActive(isActive);
         m_Text.text = m_Skin.SkinData.Videos.ToString();
     }

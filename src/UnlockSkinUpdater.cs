@@ -73,10 +73,10 @@ public class UnlockSkinUpdater : MonoBehaviour
 
     void updateGUI()
     {
-        bool SkinRewardable = Skin.SkinData.Videos > 0;
+        bool skinRewardable = Skin.SkinData.Videos > 0;
         // The video count is shown only for skins that are both locked and rewardable. Otherwise
         // the prompt reads as plain selection.
-        bool unlockSkinVideos = SkinRewardable && Skin.SkinData.IsLocked;
+        bool unlockSkinVideos = skinRewardable && Skin.SkinData.IsLocked;
 
         VideosLeftText.text = Skin.SkinData.Videos.ToString();
         SkinImage.sprite = Skin.Image.sprite;
