@@ -95,30 +95,6 @@ public class MovementController : MonoBehaviour
         {Enums.eDirection.Back, new Vector3(-90, 0, 0) },
     };
 
-    /// <summary>
-    /// The roll axis is perpendicular to travel: motion along X rolls about Z, motion along Z rolls
-    /// about X.
-    /// </summary>
-    Dictionary<Enums.eDirection, Vector3> m_DirectionsAxisDictionary = new Dictionary<Enums.eDirection, Vector3>()
-    {
-        {Enums.eDirection.Left, Vector3.forward},
-        {Enums.eDirection.Up, Vector3.right},
-        {Enums.eDirection.Forward, Vector3.right },
-        {Enums.eDirection.Right, Vector3.forward},
-        {Enums.eDirection.Down, Vector3.right},
-        {Enums.eDirection.Back, Vector3.right },
-    };
-
-    Dictionary<Enums.eDirection, float> m_DirectionsAngleDictionary = new Dictionary<Enums.eDirection, float>()
-    {
-        {Enums.eDirection.Left, 90},
-        {Enums.eDirection.Up, 90},
-        {Enums.eDirection.Forward, 90},
-        {Enums.eDirection.Right, -90},
-        {Enums.eDirection.Down, -90},
-        {Enums.eDirection.Back, -90},
-    };
-
     float m_YOffset;
     bool m_EnabledRotationRigid = false;
     WaitForSeconds m_WaitDelay = new WaitForSeconds(0.25f);
